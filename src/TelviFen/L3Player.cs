@@ -310,7 +310,16 @@ namespace TelviFen
                 PlaylistItem m = new PlaylistItem();
                 m.Title = mediaTitle;
                 m.Description = mediaDescription;
-                m.MediaSource = new Uri(stream);
+                Uri mediaSource;
+                if (Uri.TryCreate(stream, UriKind.Absolute, out mediaSource))
+                {
+                    m.MediaSource = mediaSource;
+                }
+                else
+                {
+                    MessageBox.Show("Media url is not valid");
+                    gTest = false;
+                }
 
                 switch (deliveryMethod.ToLower().Trim())
                 {
@@ -367,7 +376,7 @@ namespace TelviFen
                     volumeLevel = "";
                     e.InitParams.TryGetValue(InitParamVariables.VolumeLevel, out volumeLevel);
                    double volume = 0;
-                   Double.TryParse(volumeLevel, out volume);
+                   if (!Double.TryParse(volumeLevel, out volume)) volume = .5;
 
                     if ((volume >= 0) && (volume <= 1))
                     {

@@ -89,11 +89,14 @@ namespace TelviFen.Tests
         }
 
         [Fact]
-        public void NoVolumeLevelStartsMutedAndOneOutOfRangeGivesHalf()
+        public void VolumeLevelZeroStartsMutedAndNoneOrOneOutOfRangeGivesHalf()
         {
-            L3Player player = Start(Clip);
+            L3Player player = Start(Clip + ",volumeLevel=0");
             Assert.True(player.IsMuted);
             Assert.True(player.StartMuted);
+            player = Start(Clip);
+            Assert.False(player.IsMuted);
+            Assert.Equal(0.5, player.VolumeLevel);
             Assert.Equal(0.5, Start(Clip + ",volumeLevel=1.5").VolumeLevel);
         }
 
@@ -139,11 +142,20 @@ namespace TelviFen.Tests
         }
 
         [Fact]
+        public void UrlThatIsNoAbsoluteUriAddsNothing()
+        {
+            Assert.Empty(Start("mediaUrl=clip.mp4,deliveryMethod=ProgressiveDownload").Playlist);
+            Assert.Contains("MessageBox: Media url is not valid", console.ToString());
+        }
+
+        [Fact]
         public void EscapedExceptionIsReportedToThePageOnOneLine()
         {
-            new App().Start("mediaUrl=clip.mp4,deliveryMethod=ProgressiveDownload");
+            App app = new App();
+            app.Startup += (sender, e) => { throw new InvalidOperationException("No \"page\"\r\nhere"); };
+            app.Start(Clip);
             string report = console.ToString().Split('\n').First(line => line.StartsWith("Eval: "));
-            Assert.StartsWith("Eval: throw new Error(\"Unhandled Error in Silverlight Application Invalid URI", report);
+            Assert.StartsWith("Eval: throw new Error(\"Unhandled Error in Silverlight Application No 'page'\\nhere", report);
             Assert.EndsWith("\");", report.TrimEnd());
         }
     }
