@@ -217,15 +217,15 @@ namespace TelviFen
                     playerTheme = "";
                 }
                
-                string td = getCapitalized(playerTheme.Trim());
+                string capitalizedTheme = getCapitalized(playerTheme.Trim());
 
                 if (playerTheme.Trim().Length > 0)
                     {
-                            this.Style = (Style)Application.Current.Resources[("TelviFen_" + td + "_Style")];
+                            this.Style = (Style)Application.Current.Resources["TelviFen_" + capitalizedTheme + "_Style"];
                     }
                     else 
                     {
-                    this.Style = (Style)Application.Current.Resources[("TelviFen_" + td + "_Style")];
+                    this.Style = (Style)Application.Current.Resources["TelviFen_" + capitalizedTheme + "_Style"];
                     }
 
                 
@@ -304,7 +304,7 @@ namespace TelviFen
             }
 
             /* Adds stream object and checks delivery type */
-            Boolean gTest = true;
+            Boolean mediaIsValid = true;
             if (stream.Trim().Length > 0 && deliveryMethod.Trim().Length > 0)
             {
                 PlaylistItem m = new PlaylistItem();
@@ -318,7 +318,7 @@ namespace TelviFen
                 else
                 {
                     MessageBox.Show("Media url is not valid");
-                    gTest = false;
+                    mediaIsValid = false;
                 }
 
                 switch (deliveryMethod.ToLower().Trim())
@@ -331,14 +331,14 @@ namespace TelviFen
                         else
                         {
                             MessageBox.Show("Media url does not match delivery method");
-                            gTest = false;
+                            mediaIsValid = false;
                         }
                         break;
                     case "progressivedownload":
                         if (stream.ToLower().Contains("/manifest"))
                         {
                           MessageBox.Show("Media url does not match delivery method");
-                          gTest = false;
+                          mediaIsValid = false;
                         }
                         else
                         {
@@ -349,7 +349,7 @@ namespace TelviFen
                         if (stream.ToLower().Contains("/manifest"))
                         {
                             MessageBox.Show("Media url does not match delivery method");
-                            gTest = false;
+                            mediaIsValid = false;
                         }
                         else
                         {
@@ -361,14 +361,14 @@ namespace TelviFen
                         if (deliveryMethod.Trim().Length == 0)
                         {
                             MessageBox.Show("Delivery method not specified..");
-                            gTest = false;
+                            mediaIsValid = false;
                         }
                         
                         m.DeliveryMethod = DeliveryMethods.NotSpecified;
                         break;
                 }
 
-                if(gTest)Playlist.Add(m);
+                if(mediaIsValid)Playlist.Add(m);
 
                 try
                 {
